@@ -110,7 +110,7 @@ namespace BLMail
 		public bool SendMail(string smtpHost, string loginName, string loginPwd, string fromMail, string toMail, string strSubject, string sMailBody)
 		{
 			//建立一个SmtpClient客户端对象
-			SmtpClient smtp = new SmtpClient();
+			using SmtpClient smtp = new SmtpClient();
 			// SendMail builds its own client and message from its parameters only; the SmtpHost,
 			// LoginName, LoginPwd, FromMail and ToMail properties are not read here.
 			smtp.Host = smtpHost;
